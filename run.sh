@@ -36,7 +36,7 @@ FASTCGI_PID=$!
 nginx -c /tmp/hq_nginx.conf
 trap 'kill $FASTCGI_PID; nginx -c /tmp/hq_nginx.conf -s stop' EXIT
 for i in $(seq 120); do
-    curl -sf -o /dev/null "${HQ_URL}Login.ashx?id=admin&name=admin" -L && break
+    curl -sfL -b '' -o /dev/null "${HQ_URL}Login.ashx?id=admin&name=admin" && break
     sleep 1
 done
 echo "serving ${HQ_URL}Login.ashx?id=admin&name=admin"

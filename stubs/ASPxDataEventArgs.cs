@@ -1,4 +1,4 @@
-// 替身 (stand-in)：DevExpress.Web.Data 的資料事件參數，由此頁的程式碼寫成，不是 DevExpress 的程式碼。
+// 替身 (stand-in)：DevExpress.Web.Data 的事件參數，依此頁的程式碼寫成。
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -9,32 +9,20 @@ namespace DevExpress.Web.Data
 {
     public class ASPxDataInitNewRowEventArgs : EventArgs
     {
-        public ASPxDataInitNewRowEventArgs(OrderedDictionary newValues)
-        {
-            NewValues = newValues;
-        }
-
-        public OrderedDictionary NewValues { get; private set; }
+        public OrderedDictionary NewValues { get; internal set; }
     }
 
     public class ASPxDataInsertingEventArgs : ASPxDataInitNewRowEventArgs
     {
-        public ASPxDataInsertingEventArgs(OrderedDictionary newValues) : base(newValues) { }
     }
 
     public class ASPxDataUpdatingEventArgs : ASPxDataInitNewRowEventArgs
     {
-        public ASPxDataUpdatingEventArgs(OrderedDictionary newValues) : base(newValues) { }
     }
 
     public class ASPxDataValidationEventArgs : ASPxDataInitNewRowEventArgs
     {
-        public ASPxDataValidationEventArgs(OrderedDictionary newValues) : base(newValues)
-        {
-            Errors = new Dictionary<GridViewColumn, string>();
-        }
-
-        public Dictionary<GridViewColumn, string> Errors { get; private set; }
+        public Dictionary<GridViewColumn, string> Errors { get; } = new Dictionary<GridViewColumn, string>();
         public string RowError { get; set; }
     }
 
@@ -51,10 +39,10 @@ namespace DevExpress.Web.Data
     }
 }
 
+// 此頁 using 這個命名空間，但沒有用到其中的型別
 namespace DevExpress.Data
 {
-    // 此頁 using 這個命名空間，但沒有用到其中的型別
-    internal static class NamespaceMarker
+    internal class NamespaceMarker
     {
     }
 }

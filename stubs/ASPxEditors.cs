@@ -1,61 +1,59 @@
-// 替身 (stand-in)：DevExpress 的 ASPxComboBox 與 ASPxCheckBoxList，由此頁的程式碼與標記寫成，不是 DevExpress 的程式碼。
-// 以 ASP.NET 的 DropDownList 與 CheckBoxList 為底；ComboBox 旁的按鈕以完整回傳引發 ButtonClick。
+// 替身 (stand-in)：DevExpress 的 ASPxComboBox、ASPxCheckBoxList，依此頁寫成，以 DropDownList、CheckBoxList 為底。
 using System;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 
-namespace DevExpress.Web.ASPxEditors
+namespace DevExpress.Web.ASPxEditors;
+
+public class ASPxComboBox : DropDownList, IPostBackEventHandler
 {
-    public class ASPxComboBox : DropDownList, IPostBackEventHandler
+    public string ValueField
     {
-        public string ValueField
-        {
-            get { return DataValueField; }
-            set { DataValueField = value; }
-        }
-
-        public string TextField
-        {
-            get { return DataTextField; }
-            set { DataTextField = value; }
-        }
-
-        public event ButtonEditClickEventHandler ButtonClick;
-
-        protected override void Render(HtmlTextWriter writer)
-        {
-            base.Render(writer);
-            writer.Write(" <input type=\"button\" value=\"新增\" onclick=\"{0}\" />", HttpUtility.HtmlAttributeEncode(Page.ClientScript.GetPostBackEventReference(this, "")));
-        }
-
-        public void RaisePostBackEvent(string eventArgument)
-        {
-            if (ButtonClick != null)
-            {
-                ButtonClick(this, new ButtonEditClickEventArgs());
-            }
-        }
+        get { return DataValueField; }
+        set { DataValueField = value; }
     }
 
-    public delegate void ButtonEditClickEventHandler(object source, ButtonEditClickEventArgs e);
-
-    public class ButtonEditClickEventArgs : EventArgs
+    public string TextField
     {
+        get { return DataTextField; }
+        set { DataTextField = value; }
     }
 
-    public class ASPxCheckBoxList : CheckBoxList
-    {
-        public string ValueField
-        {
-            get { return DataValueField; }
-            set { DataValueField = value; }
-        }
+    public event ButtonEditClickEventHandler ButtonClick;
 
-        public string TextField
+    protected override void Render(HtmlTextWriter writer)
+    {
+        base.Render(writer);
+        writer.Write(" <input type=\"button\" value=\"新增\" onclick=\"{0}\" />", HttpUtility.HtmlAttributeEncode(Page.ClientScript.GetPostBackEventReference(this, "")));
+    }
+
+    public void RaisePostBackEvent(string eventArgument)
+    {
+        if (ButtonClick != null)
         {
-            get { return DataTextField; }
-            set { DataTextField = value; }
+            ButtonClick(this, new ButtonEditClickEventArgs());
         }
+    }
+}
+
+public delegate void ButtonEditClickEventHandler(object source, ButtonEditClickEventArgs e);
+
+public class ButtonEditClickEventArgs : EventArgs
+{
+}
+
+public class ASPxCheckBoxList : CheckBoxList
+{
+    public string ValueField
+    {
+        get { return DataValueField; }
+        set { DataValueField = value; }
+    }
+
+    public string TextField
+    {
+        get { return DataTextField; }
+        set { DataTextField = value; }
     }
 }

@@ -1,5 +1,4 @@
-// 替身 (stand-in)：DevExpress 的 ASPxGridView，依此頁的程式碼與標記寫成，不是 DevExpress 的程式碼。
-// 純 HTML 表格、完整回傳；焦點列、編輯列、展開列存於 ViewState，編輯器與範本控制項每次回傳重建。
+// 替身 (stand-in)：DevExpress 的 ASPxGridView，依此頁寫成：HTML 表格、完整回傳，狀態存於 ViewState。
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -19,8 +18,7 @@ public class ASPxGridView : Control, INamingContainer, IPostBackEventHandler
     private List<object> rows;
     private Control detailContainer;
     private Dictionary<GridViewDataColumn, Control> editors = new Dictionary<GridViewDataColumn, Control>();
-    private Dictionary<GridViewColumn, string> errors = new Dictionary<GridViewColumn, string>();
-    private string rowError;
+    private ASPxDataValidationEventArgs validation = new ASPxDataValidationEventArgs();
 
     public string DataSourceID { get; set; }
     public string KeyFieldName { get; set; }
@@ -177,7 +175,7 @@ public class ASPxGridView : Control, INamingContainer, IPostBackEventHandler
                 break;
             case "New":
                 OrderedDictionary newValues = new OrderedDictionary();
-                InitNewRow?.Invoke(this, new ASPxDataInitNewRowEventArgs(newValues));
+                InitNewRow?.Invoke(this, new ASPxDataInitNewRowEventArgs { NewValues = newValues });
                 StartEditing(NewRowIndex, field => newValues[field]);
                 break;
             case "Edit":
@@ -230,22 +228,20 @@ public class ASPxGridView : Control, INamingContainer, IPostBackEventHandler
                 newValues[editor.Key.FieldName] = textBox.ReadOnly && !IsNewRowEditing ? GetRowValues(EditingRowIndex, editor.Key.FieldName) : textBox.Text;
             }
         }
-        ASPxDataValidationEventArgs validation = new ASPxDataValidationEventArgs(newValues);
+        validation = new ASPxDataValidationEventArgs { NewValues = newValues };
         RowValidating?.Invoke(this, validation);
         if (validation.Errors.Count > 0 || !String.IsNullOrEmpty(validation.RowError))
         {
-            errors = validation.Errors;
-            rowError = validation.RowError;
             return;
         }
         if (IsNewRowEditing)
         {
-            RowInserting?.Invoke(this, new ASPxDataInsertingEventArgs(newValues));
+            RowInserting?.Invoke(this, new ASPxDataInsertingEventArgs { NewValues = newValues });
             GetView().Insert(newValues, (affected, ex) => false);
         }
         else
         {
-            RowUpdating?.Invoke(this, new ASPxDataUpdatingEventArgs(newValues));
+            RowUpdating?.Invoke(this, new ASPxDataUpdatingEventArgs { NewValues = newValues });
             GetView().Update(RowKeys(EditingRowIndex), newValues, null, (affected, ex) => false);
             RowUpdated?.Invoke(this, new ASPxDataUpdatedEventArgs());
         }
@@ -333,9 +329,9 @@ public class ASPxGridView : Control, INamingContainer, IPostBackEventHandler
         {
             writer.Write("<tr><td>{0}</td><td>", HttpUtility.HtmlEncode(editor.Key.Caption ?? editor.Key.FieldName));
             editor.Value.RenderControl(writer);
-            writer.Write(" <span class=\"dxgvError\">{0}</span></td></tr>", HttpUtility.HtmlEncode(errors.TryGetValue(editor.Key, out string error) ? error : ""));
+            writer.Write(" <span class=\"dxgvError\">{0}</span></td></tr>", HttpUtility.HtmlEncode(validation.Errors.TryGetValue(editor.Key, out string error) ? error : ""));
         }
-        writer.Write("</table><div class=\"dxgvRowError\">{0}</div>{1}{2}</td></tr>", HttpUtility.HtmlEncode(rowError), Link("Update", "更新"), Link("Cancel", "取消"));
+        writer.Write("</table><div class=\"dxgvRowError\">{0}</div>{1}{2}</td></tr>", HttpUtility.HtmlEncode(validation.RowError), Link("Update", "更新"), Link("Cancel", "取消"));
     }
     #endregion
 }
@@ -356,7 +352,6 @@ public class GridViewDetailRows
 
 public class GridViewTemplates
 {
-    [TemplateContainer(typeof(Control))]
     public ITemplate DetailRow { get; set; }
 }
 
@@ -375,7 +370,6 @@ public class GridViewDataColumn : GridViewColumn
 {
     public string FieldName { get; set; }
 
-    [TemplateContainer(typeof(Control))]
     public ITemplate EditItemTemplate { get; set; }
 }
 

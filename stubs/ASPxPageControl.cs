@@ -1,46 +1,44 @@
-// 替身 (stand-in)：DevExpress 的 ASPxPageControl，由此頁的程式碼與標記寫成，不是 DevExpress 的程式碼。
-// 以 ASP.NET 的 MultiView 為底，每個 TabPage 是一個 View；頁籤以完整回傳切換。
+// 替身 (stand-in)：DevExpress 的 ASPxPageControl，依此頁寫成，以 MultiView 為底，頁籤以回傳切換。
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 
-namespace DevExpress.Web.ASPxTabControl
+namespace DevExpress.Web.ASPxTabControl;
+
+public class ASPxPageControl : MultiView, IPostBackEventHandler
 {
-    public class ASPxPageControl : MultiView, IPostBackEventHandler
+    public int ActiveTabIndex
     {
-        public int ActiveTabIndex
-        {
-            get { return ActiveViewIndex; }
-            set { ActiveViewIndex = value; }
-        }
+        get { return ActiveViewIndex; }
+        set { ActiveViewIndex = value; }
+    }
 
-        protected override void Render(HtmlTextWriter writer)
+    protected override void Render(HtmlTextWriter writer)
+    {
+        writer.Write("<div class=\"dxtcTabs\">");
+        for (int i = 0; i < Views.Count; i++)
         {
-            writer.Write("<div class=\"dxtcTabs\">");
-            for (int i = 0; i < Views.Count; i++)
+            string text = HttpUtility.HtmlEncode(((TabPage)Views[i]).Text);
+            if (i == ActiveViewIndex)
             {
-                string text = HttpUtility.HtmlEncode(((TabPage)Views[i]).Text);
-                if (i == ActiveViewIndex)
-                {
-                    writer.Write("<b>[{0}]</b> ", text);
-                }
-                else
-                {
-                    writer.Write("<a href=\"{0}\">[{1}]</a> ", HttpUtility.HtmlAttributeEncode(Page.ClientScript.GetPostBackClientHyperlink(this, i.ToString())), text);
-                }
+                writer.Write("<b>[{0}]</b> ", text);
             }
-            writer.Write("</div>");
-            base.Render(writer);
+            else
+            {
+                writer.Write("<a href=\"{0}\">[{1}]</a> ", HttpUtility.HtmlAttributeEncode(Page.ClientScript.GetPostBackClientHyperlink(this, i.ToString())), text);
+            }
         }
-
-        public void RaisePostBackEvent(string eventArgument)
-        {
-            ActiveViewIndex = int.Parse(eventArgument);
-        }
+        writer.Write("</div>");
+        base.Render(writer);
     }
 
-    public class TabPage : View
+    public void RaisePostBackEvent(string eventArgument)
     {
-        public string Text { get; set; }
+        ActiveViewIndex = int.Parse(eventArgument);
     }
+}
+
+public class TabPage : View
+{
+    public string Text { get; set; }
 }

@@ -8,20 +8,18 @@ using MySqlConnector;
 namespace dblib
 {
     /// <summary>
-    /// NEWPMS 資料庫的資料內容：資料表讀成同名實體的集合，新增的實體在 SaveChanges 時寫入
+    /// NEWPMS 的資料內容：資料表讀成同名實體的集合，新增的實體在 SaveChanges 時寫入
     /// </summary>
     public class NEWPMSEntities : IDisposable
     {
         private List<object> addedEntities = new List<object>();
 
-        #region 開啟連線
         internal static MySqlConnection Open()
         {
             MySqlConnection conn = new MySqlConnection(ConfigurationManager.ConnectionStrings["NEWPMSEntities"].ConnectionString);
             conn.Open();
             return conn;
         }
-        #endregion
 
         public IQueryable<LINE_clientdoc> LINE_clientdoc
         {
@@ -43,16 +41,14 @@ namespace dblib
         {
             List<T> list = new List<T>();
             using (MySqlConnection conn = Open())
-            using (MySqlCommand cmd = new MySqlCommand("SELECT * FROM " + typeof(T).Name, conn))
-            using (MySqlDataReader reader = cmd.ExecuteReader())
+            using (MySqlDataReader reader = new MySqlCommand("SELECT * FROM " + typeof(T).Name, conn).ExecuteReader())
             {
                 while (reader.Read())
                 {
                     T item = new T();
                     foreach (PropertyInfo prop in typeof(T).GetProperties())
                     {
-                        object value = reader[prop.Name];
-                        prop.SetValue(item, value == DBNull.Value ? null : value);
+                        prop.SetValue(item, reader[prop.Name] == DBNull.Value ? null : reader[prop.Name]);
                     }
                     list.Add(item);
                 }
@@ -70,8 +66,8 @@ namespace dblib
                 foreach (object entity in addedEntities)
                 {
                     PropertyInfo[] props = entity.GetType().GetProperties();
-                    MySqlCommand cmd = new MySqlCommand(String.Format("INSERT INTO {0} ({1}) VALUES ({2})", entity.GetType().Name,
-                        String.Join(", ", props.Select(p => p.Name)), String.Join(", ", props.Select(p => "@" + p.Name))), conn);
+                    MySqlCommand cmd = new MySqlCommand(String.Format("INSERT INTO {0} ({1}) VALUES (@{2})", entity.GetType().Name,
+                        String.Join(", ", props.Select(p => p.Name)), String.Join(", @", props.Select(p => p.Name))), conn);
                     foreach (PropertyInfo prop in props)
                     {
                         cmd.Parameters.AddWithValue("@" + prop.Name, prop.GetValue(entity));
