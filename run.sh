@@ -34,7 +34,7 @@ CONF
 fastcgi-mono-server4 /applications=/:$PWD/src/ /socket=tcp:127.0.0.1:$FASTCGI_PORT > /tmp/hq_fastcgi.log 2>&1 &
 FASTCGI_PID=$!
 nginx -c /tmp/hq_nginx.conf
-trap 'kill $FASTCGI_PID; nginx -c /tmp/hq_nginx.conf -s stop' EXIT
+trap 'nginx -c /tmp/hq_nginx.conf -s stop; kill $FASTCGI_PID 2>/dev/null || true' EXIT
 for i in $(seq 120); do
     curl -sfL -b '' -o /dev/null "${HQ_URL}Login.ashx?id=admin&name=admin" && break
     sleep 1
