@@ -134,15 +134,18 @@ public class ASPxGridView : Control, INamingContainer, IPostBackEventHandler
         }
         foreach (GridViewDataColumn column in DataColumns)
         {
-            Control editor = new GridViewTemplateContainer { ID = "DXEdit_" + column.FieldName };
+            string id = "DXEdit_" + column.FieldName;
+            Control editor;
             if (column.EditItemTemplate != null)
             {
+                editor = new GridViewTemplateContainer { ID = id };
                 column.EditItemTemplate.InstantiateIn(editor);
             }
             else
             {
-                editor = new TextBox { ID = editor.ID };
-                CellEditorInitialize?.Invoke(this, new ASPxGridViewEditorEventArgs { Column = column, Editor = (TextBox)editor });
+                TextBox textBox = new TextBox { ID = id };
+                CellEditorInitialize?.Invoke(this, new ASPxGridViewEditorEventArgs { Column = column, Editor = textBox });
+                editor = textBox;
             }
             editors[column] = editor;
             Controls.Add(editor);
