@@ -525,7 +525,7 @@ public partial class HQ_LineNotify2 : System.Web.UI.Page
                 //先檢查通報服務底下是否還有作業
                 var LINE_clientdoc_dF = new LINE_clientdoc_d();
                 LINE_clientdoc_dF.MsgId = "";
-                LINE_clientdoc_dF.Client_ID = ASPxGridView1.GetRowValues(ASPxGridView1.FocusedRowIndex, "Client_ID").ToString();
+                LINE_clientdoc_dF.Client_ID = e.Keys["Client_ID"].ToString();
                 LINE_clientdoc_dF.PROC_NAME = "";
                 LINE_clientdoc_dF.PROC_TEXT = "";
                 LINE_clientdoc_dF.PROC_GROUP = "";

@@ -28,6 +28,7 @@ namespace DevExpress.Web.Data
 
     public class ASPxDataDeletingEventArgs : CancelEventArgs
     {
+        public OrderedDictionary Keys { get; internal set; }
     }
 
     public class ASPxDataUpdatedEventArgs : EventArgs

@@ -164,10 +164,6 @@ public class ASPxGridView : Control, INamingContainer, IPostBackEventHandler
     {
         string[] command = eventArgument.Split('|');
         int index = command.Length > 1 ? int.Parse(command[1]) : -1;
-        if (index >= 0)
-        {
-            FocusedRowIndex = index;
-        }
         switch (command[0])
         {
             case "Expand":
@@ -192,7 +188,7 @@ public class ASPxGridView : Control, INamingContainer, IPostBackEventHandler
                 EditingRowIndex = -1;
                 break;
             case "Delete":
-                ASPxDataDeletingEventArgs deleting = new ASPxDataDeletingEventArgs();
+                ASPxDataDeletingEventArgs deleting = new ASPxDataDeletingEventArgs { Keys = RowKeys(index) };
                 RowDeleting?.Invoke(this, deleting);
                 if (!deleting.Cancel)
                 {

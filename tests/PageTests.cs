@@ -73,7 +73,9 @@ public class PageTests
     {
         Open("test-busy", "HQ_Order");
         Open("test-free");
+        b.Post(Grid1, "Expand|" + b.Row("test-free"));
         Assert.Contains("\"通報服務底下還有其它作業，請先刪除作業。\"", b.Post(Grid1, "Delete|" + b.Row("test-busy")));
+        b.Post(Grid1, "Expand|" + b.Row("test-busy"));
         Assert.Contains("\"刪除成功。\"", b.Post(Grid1, "Delete|" + b.Row("test-free")));
         Assert.Equal("test-busy", Sql("SELECT GROUP_CONCAT(Client_ID) FROM LINE_clientdoc WHERE Client_ID LIKE 'test-%'"));
     }
