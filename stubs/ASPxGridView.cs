@@ -192,7 +192,7 @@ public class ASPxGridView : Control, INamingContainer, IPostBackEventHandler
                 RowDeleting?.Invoke(this, deleting);
                 if (!deleting.Cancel)
                 {
-                    GetView().Delete(RowKeys(index), null, (affected, ex) => false);
+                    GetView().Delete(deleting.Keys, null, (affected, ex) => false);
                     rows = null;
                     RowDeleted?.Invoke(this, new ASPxDataDeletedEventArgs());
                 }
