@@ -492,7 +492,7 @@ public partial class HQ_LineNotify2 : System.Web.UI.Page
         mainfunc mainlib = new mainfunc();
         ASPxGridView ASPxGridView1 = sender as ASPxGridView;
         GridViewDataColumn col = (GridViewDataColumn)ASPxGridView1.Columns["PROC_GROUP"]; 
-        ASPxCheckBoxList ASPxCheckBoxList1 = ASPxGridView1.FindEditRowCellTemplateControl((GridViewDataColumn)col, "ASPxCheckBoxList1") as ASPxCheckBoxList;
+        ASPxCheckBoxList ASPxCheckBoxList1 = ASPxGridView1.FindEditRowCellTemplateControl(col, "ASPxCheckBoxList1") as ASPxCheckBoxList;
         if (ASPxCheckBoxList1.Items.Count > 0)
         {
             String PROC_GROUP = string.Empty;
