@@ -169,8 +169,6 @@ public partial class HQ_LineNotify2 : System.Web.UI.Page
     #region 變換資料列的顏色
     protected void ASPxGridView1_HtmlDataCellPrepared(object sender, ASPxGridViewTableDataCellEventArgs e)
     {
-        mainfunc mainlib = new mainfunc();
-        ASPxGridView ASPxGridView1 = sender as ASPxGridView;
     }
     #endregion
 
@@ -489,7 +487,6 @@ public partial class HQ_LineNotify2 : System.Web.UI.Page
 
     protected void ASPxGridView2_RowUpdating(object sender, ASPxDataUpdatingEventArgs e)
     {
-        mainfunc mainlib = new mainfunc();
         ASPxGridView ASPxGridView1 = sender as ASPxGridView;
         GridViewDataColumn col = (GridViewDataColumn)ASPxGridView1.Columns["PROC_GROUP"]; 
         ASPxCheckBoxList ASPxCheckBoxList1 = ASPxGridView1.FindEditRowCellTemplateControl(col, "ASPxCheckBoxList1") as ASPxCheckBoxList;
@@ -515,9 +512,6 @@ public partial class HQ_LineNotify2 : System.Web.UI.Page
         using (NEWPMSEntities dbPMS = new NEWPMSEntities())
         {
             mainfunc mainlib = new mainfunc();
-            LINE_clientdoc_d LINE_clientdocD = new LINE_clientdoc_d();
-
-            ASPxGridView ASPxGridView1 = this.FindControl<ASPxGridView>("ASPxGridView1");
 
             try
             {
