@@ -427,8 +427,8 @@ public partial class HQ_LineNotify2 : System.Web.UI.Page
     {
         String ColumnName = e.Column.FieldName;
         //修改時候才讓作業欄位不能輸入值
-        ASPxGridView ASPxGridView1 = sender as ASPxGridView;
-        if (ASPxGridView1 == null || !ASPxGridView1.IsNewRowEditing)
+        ASPxGridView ASPxGridView2 = sender as ASPxGridView;
+        if (ASPxGridView2 == null || !ASPxGridView2.IsNewRowEditing)
         {
             if (ColumnName == "PROC_NAME" || ColumnName == "PROC_TEXT" || ColumnName == "CREATE_ID" || ColumnName == "CREATE_DT")
             {
@@ -440,15 +440,15 @@ public partial class HQ_LineNotify2 : System.Web.UI.Page
     protected void ASPxGridView2_HtmlDataCellPrepared(object sender, ASPxGridViewTableDataCellEventArgs e)
     {
         mainfunc mainlib = new mainfunc();
-        ASPxGridView ASPxGridView1 = sender as ASPxGridView;
-        if (ASPxGridView1 != null)
+        ASPxGridView ASPxGridView2 = sender as ASPxGridView;
+        if (ASPxGridView2 != null)
         {
             if (e.DataColumn.FieldName == "PROC_GROUP")
             {
                 if (mainlib.ISDBNULLT(e.CellValue).Trim().Length > 0)
                 {
                     //取出主畫面欄位內容,設定gdv子Grid的欄位選單
-                    ASPxCheckBoxList ASPxCheckBoxList1 = FindControl<ASPxCheckBoxList>(ASPxGridView1, "ASPxCheckBoxList1");
+                    ASPxCheckBoxList ASPxCheckBoxList1 = FindControl<ASPxCheckBoxList>(ASPxGridView2, "ASPxCheckBoxList1");
                     if (ASPxCheckBoxList1 != null && ASPxCheckBoxList1.Items.Count > 0)
                     {
                         for (int i = 0; i < ASPxCheckBoxList1.Items.Count; i++)
@@ -472,7 +472,7 @@ public partial class HQ_LineNotify2 : System.Web.UI.Page
                 else
                 {
                     //取出主畫面欄位內容,設定gdv子Grid的欄位選單
-                    ASPxCheckBoxList ASPxCheckBoxList1 = FindControl<ASPxCheckBoxList>(ASPxGridView1, "ASPxCheckBoxList1");
+                    ASPxCheckBoxList ASPxCheckBoxList1 = FindControl<ASPxCheckBoxList>(ASPxGridView2, "ASPxCheckBoxList1");
                     if (ASPxCheckBoxList1 != null && ASPxCheckBoxList1.Items.Count > 0)
                     {
                         for (int i = 0; i < ASPxCheckBoxList1.Items.Count; i++)
@@ -487,9 +487,9 @@ public partial class HQ_LineNotify2 : System.Web.UI.Page
 
     protected void ASPxGridView2_RowUpdating(object sender, ASPxDataUpdatingEventArgs e)
     {
-        ASPxGridView ASPxGridView1 = sender as ASPxGridView;
-        GridViewDataColumn col = (GridViewDataColumn)ASPxGridView1.Columns["PROC_GROUP"]; 
-        ASPxCheckBoxList ASPxCheckBoxList1 = ASPxGridView1.FindEditRowCellTemplateControl(col, "ASPxCheckBoxList1") as ASPxCheckBoxList;
+        ASPxGridView ASPxGridView2 = sender as ASPxGridView;
+        GridViewDataColumn col = (GridViewDataColumn)ASPxGridView2.Columns["PROC_GROUP"]; 
+        ASPxCheckBoxList ASPxCheckBoxList1 = ASPxGridView2.FindEditRowCellTemplateControl(col, "ASPxCheckBoxList1") as ASPxCheckBoxList;
         if (ASPxCheckBoxList1.Items.Count > 0)
         {
             String PROC_GROUP = string.Empty;
